@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using UnityEngine.Events;
+using Soomla.Store;
 
 /// <summary>
 /// Drives the main menu: opens unlocked packs in the sub menu, offers to unlock locked ones with
