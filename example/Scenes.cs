@@ -123,7 +123,7 @@ public static class Scenes
 		pack.playButtonGO = Btn("Play", pack.transform, null, 0, 0, 390, 175).gameObject;
 		pack.playNameLabel = Label("Name", pack.playButtonGO.transform, "", 0, 60, 360);
 		pack.playGridLabel = Label("Description", pack.playButtonGO.transform, "", 0, 20, 360);
-		pack.playDetailsLabel = Label("Completed", pack.playButtonGO.transform, "", -80, -30, 200);
+		pack.playDetailsLabel = Label("Progress", pack.playButtonGO.transform, "", -80, -30, 200);
 		pack.completedIcon = Go("Completed", pack.transform, 150, -50, 40, 40);
 		pack.completedIcon.AddComponent<Image>();
 		pack.swatchColorGO = Go("Swatch", pack.transform, -170, 60, 30, 30);

@@ -27,6 +27,7 @@ namespace UnityEngine
 		/// <summary>A fresh engine: no objects, time 0, PlayerPrefs from the given file or in memory.</summary>
 		public static void Reset(string prefsFile = null)
 		{
+			foreach (GameObject go in objects) go.destroyed = true;
 			objects.Clear(); awoken.Clear(); toDestroy.Clear(); routines.Clear(); CanvasUpdateRegistry.queue.Clear();
 			pendingScene = null; quit = false; Input.escape = false; Time.time = 0; frameCount = 0;
 			PlayerPrefs.Open(prefsFile);
