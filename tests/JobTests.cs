@@ -17,7 +17,7 @@ public class JobTests
 		string page = game.Show("Pack 0");
 		Assert.Equal(9, Regex.Matches(page, "Swatch @").Count);
 		Assert.Equal(7, Regex.Matches(game.Show("Pack 1"), "Swatch @").Count);
-		Assert.Equal(1, Regex.Matches(page, "  Play @").Count);
+		Assert.Single(Regex.Matches(page, "  Play @"));
 		Assert.Matches("Progress @\\S+ \"0 / 13\"", page);
 		Assert.Matches("Levels @\\S+ \"2 levels\"", page);
 		Assert.DoesNotContain("[hidden]", game.Show("Corner Shop/Buy/Key"));
@@ -61,7 +61,7 @@ public class JobTests
 		Assert.Equal("First Steps", game.Text("Banner/Title"));
 		Assert.Equal("1/13", game.Text("Banner/Count"));
 		Assert.Equal(12, Regex.Matches(game.Show("Panel 0"), "Tile \\d+ @").Count);
-		Assert.Equal(1, Regex.Matches(game.Show("Panel 1"), "Tile \\d+ @").Count);
+		Assert.Single(Regex.Matches(game.Show("Panel 1"), "Tile \\d+ @"));
 		Assert.Contains("Finished", game.Show("Tile 0"));
 		Assert.DoesNotContain("Finished", game.Show("Tile 1"));
 		Assert.Equal(0, game.Dot("Level Scroll Dots"));
