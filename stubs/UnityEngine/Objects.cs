@@ -194,7 +194,7 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Vector3 localEulerAngles = Vector3.zero;
 
-		public Transform parent { get => parent0; set => SetParent(value); }
+		public Transform parent => parent0;
 		public Transform root => parent0 == null ? this : parent0.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];

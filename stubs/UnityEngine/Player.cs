@@ -133,12 +133,8 @@ namespace UnityEngine
 		{
 			string scene = pendingScene;
 			pendingScene = null;
-			foreach (GameObject go in objects.Where(go => go.transform.parent == null && !go.keep).ToList())
-			{
-				if (go.prefab) objects.Remove(go);
-				else DestroyNow(go);
-			}
-			objects.RemoveAll(go => go.IsPrefab && !go.transform.root.gameObject.keep);
+			foreach (GameObject go in objects.Where(go => go.transform.parent == null && !go.keep && !go.prefab).ToList()) DestroyNow(go);
+			objects.RemoveAll(go => go.IsPrefab);
 			Build(scenes[scene]);
 		}
 

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	public abstract class UnityEventBase
 	{
@@ -17,17 +16,15 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveListener(UnityAction call) => calls.Remove(call);
 		public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
 		internal override UnityEventBase Copy() { var e = (UnityEvent)MemberwiseClone(); e.calls = new List<UnityAction>(calls); return e; }
 	}
 
+	/// <summary>Nothing in the game listens to one, so Invoke has no one to call.</summary>
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) => calls.Add(call);
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in calls.ToArray()) call(arg0); }
-		internal override UnityEventBase Copy() { var e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
+		public void Invoke(T0 arg0) {}
+		internal override UnityEventBase Copy() => (UnityEventBase)MemberwiseClone();
 	}
 }
 

@@ -42,7 +42,6 @@ namespace UnityEngine
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 		public override string ToString() => "(" + x + ", " + y + ", " + z + ")";
 	}
 
@@ -90,8 +89,6 @@ namespace UnityEngine
 		public static Color red => new Color(1, 0, 0);
 		public static Color grey => new Color(0.5f, 0.5f, 0.5f);
 		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
-		public static Color clear => new Color(0, 0, 0, 0);
 	}
 
 	public static class Mathf
@@ -105,7 +102,6 @@ namespace UnityEngine
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 
@@ -128,8 +124,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum KeyCode { Escape }
+	public enum TextAnchor { MiddleLeft, MiddleCenter, MiddleRight }
 
 	public class SerializeField : Attribute {}
 	public class HideInInspector : Attribute {}
