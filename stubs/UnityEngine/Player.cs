@@ -80,7 +80,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 		}
 
-		static bool Live(MonoBehaviour mb) => mb && mb.isActiveAndEnabled && !mb.gameObject.IsPrefab;
+		static bool Live(MonoBehaviour mb) => mb && mb.isActiveAndEnabled;
 
 		internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -119,20 +119,15 @@ namespace UnityEngine
 			Input.escape = false;
 			foreach (Object o in toDestroy.ToList()) DestroyNow(o);
 			toDestroy.Clear();
-			if (pendingScene != null) LoadScene();
+			if (pendingScene == null) return;
+			string scene = pendingScene;
+			pendingScene = null;
+			Load(scene);
 		}
 
 		/// <summary>Loads a scene now, as a frame's end does after Application.LoadLevel.</summary>
 		public static void Load(string scene)
 		{
-			pendingScene = scene;
-			LoadScene();
-		}
-
-		static void LoadScene()
-		{
-			string scene = pendingScene;
-			pendingScene = null;
 			foreach (GameObject go in objects.Where(go => go.transform.parent == null && !go.keep && !go.prefab).ToList()) DestroyNow(go);
 			objects.RemoveAll(go => go.IsPrefab);
 			Build(scenes[scene]);
