@@ -224,6 +224,7 @@ public class LevelHandler : MonoBehaviour {
 			// If we haven't found a good selection then don't look for previous selection now
 			if (!targetFound) {
 				firstSelected = secondSelected;
+				secondSelected = null;
 			}
 		}
 	}
@@ -373,7 +374,7 @@ public class LevelHandler : MonoBehaviour {
 	
 	void setTargetToColour(List<TileContents> number, ColorBlock col) {
 		foreach (TileContents tile in number) {
-			setTileColour(tile, coloursOn);		
+			setTileColour(tile, col);		
 		}
 	}
 	

@@ -149,6 +149,10 @@ public class JobTests
 		game.Do("click Number 29");
 		Color on = GM.instance.getPackTheme(GM.themeColours.ButtonSelected);
 		Assert.Equal(new[] { 0, 1, 5, 8 }, layout.tileList.Where(t => t.thisTile && t.thisTile.colors.normalColor.Equals(on)).Select(t => t.tileId));
+		// from tile 1 over the blank into tile 5, which share no slot, and resting there: nothing is placed
+		Vector2 from = layout.tileList[1].transform.position, into = layout.tileList[5].transform.position;
+		game.Drag(from, new Vector2(from.x + (into.x - from.x) * 0.75f, from.y + (into.y - from.y) * 1.25f));
+		Assert.True(layout.numberList[0].thisNumber.interactable);
 		game.Drag(layout.tileList[5].transform.position, layout.tileList[8].transform.position);
 		Assert.False(layout.numberList[0].thisNumber.interactable);
 		game.Do("wait 1");

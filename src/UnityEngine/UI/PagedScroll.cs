@@ -234,6 +234,8 @@ namespace UnityEngine.UI
 			m_Dragging = false;
 			
 			Vector2 pos = m_Content.anchoredPosition;
+			// With no pages the content stays where it was released.
+			m_endDragPos = pos.x;
 			
 			if(m_childrenCount > 0){
 				
