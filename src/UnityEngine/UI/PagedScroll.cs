@@ -247,17 +247,17 @@ namespace UnityEngine.UI
 				// advance, so page indices are zero or negative.
 				float newPos = (float)Math.Round((pos.x / childWidth));
 				// Drag distance in pages; positive means the content moved left.
-				float	newXPos = (m_ContentStartPosition - m_Content.anchoredPosition).x / childWidth;
+				float	pagesDragged = (m_ContentStartPosition - m_Content.anchoredPosition).x / childWidth;
 			
 				// A swipe over 5% of a page always moves one page on, e.g. x = -450 with width 400
 				// truncates to -1, then -1 gives -2.
-				if (newXPos > 0.05)
+				if (pagesDragged > 0.05)
 				{
 					newPos = (float)Math.Truncate(pos.x / childWidth) - 1;
 				}
 			
 				// A swipe right over 5% of a page goes back, e.g. x = -350 truncates to 0.
-				if (newXPos < -0.05)
+				if (pagesDragged < -0.05)
 				{
 					newPos = (float)Math.Truncate(pos.x / childWidth);
 				}
@@ -302,8 +302,7 @@ namespace UnityEngine.UI
 			}
 
 			this.UpdateBounds();
-			Vector2 pointerCurrentLocalCursor = localCursor;
-			Vector2 pointerDelta = pointerCurrentLocalCursor - this.m_PointerStartLocalCursor;
+			Vector2 pointerDelta = localCursor - this.m_PointerStartLocalCursor;
 			// The position comes from the drag start plus the total pointer travel rather than
 			// per-frame deltas, so rounding errors don't build up.
 			Vector2 pos = this.m_ContentStartPosition + pointerDelta;			
@@ -469,8 +468,8 @@ namespace UnityEngine.UI
 				return default(Bounds);
 			}
 			// The extremes are float max and min, so the first corner always replaces them.
-			var min = new Vector3(3.40282347E+38f, 3.40282347E+38f, 3.40282347E+38f);
-			var max = new Vector3(-3.40282347E+38f, -3.40282347E+38f, -3.40282347E+38f);
+			var min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+			var max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
 			Matrix4x4 worldToLocalMatrix = this.m_ViewRect.worldToLocalMatrix;
 			this.m_Content.GetWorldCorners(this.m_Corners);
 			for (int i = 0; i < 4; i++)
