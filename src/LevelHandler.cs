@@ -151,7 +151,7 @@ public class LevelHandler : MonoBehaviour {
 				return number;
 			}
 		}
-		return -1;
+		return (int)TileState.EMPTY;
 	}
 	
 	/// <summary>

@@ -80,9 +80,9 @@ public class Store : MonoBehaviour
 		VirtualItem vItem = StoreInfo.GetItemByItemId(itemID);
 		if( vItem is PurchasableVirtualItem){
 			PurchasableVirtualItem pvItem = (PurchasableVirtualItem) vItem;
-			PurchaseType puv = pvItem.PurchaseType;
-			if (puv is PurchaseWithVirtualItem){
-				PurchaseWithVirtualItem pwvItem = (PurchaseWithVirtualItem)puv;
+			PurchaseType purchaseType = pvItem.PurchaseType;
+			if (purchaseType is PurchaseWithVirtualItem){
+				PurchaseWithVirtualItem pwvItem = (PurchaseWithVirtualItem)purchaseType;
 				amount = pwvItem.Amount;
 			}
 		}
