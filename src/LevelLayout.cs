@@ -91,7 +91,6 @@ public class LevelLayout : MonoBehaviour {
 	
 	private void addPanel(int levelNum){
 		// Foreach button on the panel
-		int i = 0;
 		// Tiles are created column by column to match index = x * height + y.
 		for (int tile = 0; tile < currentWidth * currentHeight; tile++) {
 			GameObject button;
@@ -114,7 +113,7 @@ public class LevelLayout : MonoBehaviour {
 			}
 			tileList.Add(tileInfo);
 
-			button.name = "Tile " + (i++);
+			button.name = "Tile " + tile;
 			button.transform.SetParent(panelParent.transform);
 			button.transform.localScale = Vector3.one;
 		}
@@ -300,13 +299,13 @@ public class LevelLayout : MonoBehaviour {
 	/// </summary>
 	private void addTargets(bool vertical) {
 		// Foreach number set
-		int tiles1 = vertical ? currentWidth : currentHeight;
-		int tiles2 = vertical ? currentHeight : currentWidth;
+		int lineCount = vertical ? currentWidth : currentHeight;
+		int lineLength = vertical ? currentHeight : currentWidth;
 		
 		List<TileContents> newTarget = new List<TileContents>();
-		for (int tile1 = 0; tile1 < tiles1; tile1++) {
-			for (int tile2 = 0; tile2 < tiles2; tile2++) {
-				int tileNum = vertical ? (tile1*currentHeight+tile2) : (tile2*currentHeight+tile1);
+		for (int line = 0; line < lineCount; line++) {
+			for (int along = 0; along < lineLength; along++) {
+				int tileNum = vertical ? (line*currentHeight+along) : (along*currentHeight+line);
 				TileContents tile = tileList[tileNum];
 				if (tile.tileType != Pack.TileType.BLANK) {
 					newTarget.Add (tileList[tileNum]);
@@ -334,7 +333,7 @@ public class LevelLayout : MonoBehaviour {
 	}
 
 	void animate() {
-		(panelParent.transform as RectTransform).GetComponent<GridLayoutGroup>().padding.left = (int) val;
+		panelParent.GetComponent<GridLayoutGroup>().padding.left = (int) val;
 		LayoutRebuilder.MarkLayoutForRebuild(panelParent.transform as RectTransform);
 	}
 }
