@@ -5,8 +5,8 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job, typed into the player as a new player would.</summary>
-public class JobTests
+/// <summary>What a player does on each screen, typed into the player as a new player would.</summary>
+public class PlayTests
 {
 	[Fact]
 	public void StartShowsPacksKeysAndDotsWithHelpOnlyFirstAndResetTakesPacksBack()
