@@ -325,11 +325,9 @@ public class LevelLayout : MonoBehaviour {
 	}
 
 	private int fontSizeFromTileSize(float tileSize) {
-		int fontSize;
 		float multiplier =  0.65f;
 		// 65% of the tile size. For example, a 120 tile gives font 78.
-		fontSize =  (int) (tileSize * multiplier);
-		return fontSize;
+		return (int) (tileSize * multiplier);
 	}
 
 	void animate() {
